@@ -1,0 +1,8 @@
+namespace ELROLIN.Models
+{
+    public class Especialidad
+    {
+        public int CodEspecialidad { get; set; }
+        public string EspecialidadDesc { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ELROLIN.Models
+{
+    public class SubEspecialidad
+    {
+        public int CodEspecialidad { get; set; }
+        public int CodSubEspecialidad { get; set; }
+        public string SubEspecialidadDesc { get; set; }
+
+    }
+}

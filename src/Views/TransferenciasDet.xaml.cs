@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using ELROLIN.Data;
+using ELROLIN.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ELROLIN.Views
+{	
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TransferenciasDet : ContentPage
+    {
+        readonly Auth bauth = new Auth();
+        public TransferenciasDet(Auth xauth)
+        {
+            InitializeComponent();
+            bauth = xauth;
+        }
+        async void BtnCargar_Clicked(object sender, EventArgs e)
+        {
+            double ttrasn = 0;
+            int ctrasn = 0;
+
+            try
+            {
+                using (HttpClient client = new HttpClient())
+                {
+                    client.BaseAddress = new Uri(Cnt.LoginUrl);
+                    string stringData = "";
+                    string cliente;
+
+                    stringData += "/api/VmTransferencias/" + bauth.Id.ToString() + "/" +
+                        DPde.Date.ToString("ddDMMDyyyy") + "/" + DPa.Date.ToString("ddDMMDyyyy");
+
+                    client.DefaultRequestHeaders
+                          .Accept
+                          .Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+
+                    var response = await client.GetAsync(String.Format(stringData));
+
+                    if (response.IsSuccessStatusCode)
+                    {
+                        string content = response.Content.ReadAsStringAsync().Result.ToString();
+                        List<VmTransferencias> trasnferencias = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VmTransferencias>>(content);
+                        if (trasnferencias.Count > 0)
+                        {
+                            TransList.ItemsSource = trasnferencias;
+
+                            cliente = string.Empty;
+                            foreach (VmTransferencias item in trasnferencias)
+                            {
+                                if (cliente != item.CodCliente)
+                                {
+                                    cliente = item.CodCliente;
+                                    ctrasn++;
+                                }
+
+                                ttrasn += item.Total;
+                            }
+
+                            LblTotal.Text = "TOTAL: " + ttrasn.ToString("###,###,##0.#0");
+                            LblCantidad.Text = "CANTIDAD: " + ctrasn.ToString("###,###,##0");
+                        }
+                        else
+                        {
+                            TransList.ItemsSource = null;
+                            await DisplayAlert("TRANSFERENCIAS", "No existen datos en este periodo de tiempo", "Aceptar");
+                        }
+
+                    }
+                    else
+                    {
+                        await DisplayAlert("TRANSFERENCIAS", "No es posible cargar la información de la planificación", "Aceptar");
+                    }
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
+            }
+        }
+
+    }
+}
