@@ -1,0 +1,7 @@
+namespace ELROLIN
+{
+    public interface IAndroidMethods
+    {
+        void CloseApp();
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in of Xamarin.Forms.Maps: the map as data (pins, region, map type); nothing is drawn.
+using System.Collections.Generic;
+
+namespace Xamarin.Forms.Maps
+{
+    public enum MapType { Street, Satellite, Hybrid }
+    public enum PinType { Generic, Place, SavedPin, SearchResult }
+
+    public struct Position
+    {
+        public Position(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
+        public double Latitude { get; }
+        public double Longitude { get; }
+    }
+
+    public struct Distance
+    {
+        public Distance(double meters) { Meters = meters; }
+        public double Meters { get; }
+        public static Distance FromMiles(double miles) => new Distance(miles * 1609.344);
+    }
+
+    public class MapSpan
+    {
+        public MapSpan(Position center, Distance radius) { Center = center; Radius = radius; }
+        public Position Center { get; }
+        public Distance Radius { get; }
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, radius);
+    }
+
+    public class Pin
+    {
+        public PinType Type { get; set; }
+        public Position Position { get; set; }
+        public string Label { get; set; }
+        public string Address { get; set; }
+        public object MarkerId { get; set; }
+    }
+
+    public class Map : View
+    {
+        public IList<Pin> Pins { get; } = new List<Pin>();
+        public MapType MapType { get; set; }
+        public MapSpan VisibleRegion { get; private set; }
+        public void MoveToRegion(MapSpan mapSpan) => VisibleRegion = mapSpan;
+    }
+}
