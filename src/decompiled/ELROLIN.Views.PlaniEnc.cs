@@ -100,7 +100,7 @@ namespace ELROLIN.Views
 				cadena += "_0";
 			}
 			Metodos metodos = new Metodos();
-			List<Medico> medicos = await metodos.GetMedicos(Trrx.ToString(), cadena);
+			List<Medico> medicos = await metodos.GetMedicos(Trrx.Id.ToString(), cadena);
 			if (medicos.Count == 0)
 			{
 				await DisplayAlert("Busqueda", "No existen registros que coincidan con el criterio de búsqueda", "Aceptar");

@@ -1,5 +1,5 @@
 // Stand-in of the back-office: its data, loaded from seed.json beside it, and what the app posts,
-// kept in memory. Dates in the seed are relative to today (days or months ago).
+// kept in memory. Dates in the seed are relative to today (months ago, day of that month).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,10 +39,11 @@ namespace Api
         public int CodTerritorio { get; set; }
         public string CodCliente { get; set; }
         public string Cliente { get; set; }
-        public int DiasAtras { get; set; }
+        public int MesesAtras { get; set; }
+        public int Dia { get; set; }
         public double Total { get; set; }
         public string Operadora { get; set; }
-        public DateTime Fecha => DateTime.Today.AddDays(-DiasAtras);
+        public DateTime Fecha => new DateTime(DateTime.Today.Year, DateTime.Today.Month, Dia).AddMonths(-MesesAtras);
     }
 
     public class Purchase

@@ -53,7 +53,10 @@ namespace Phone
         {
             string line;
             while (!Closed && (line = input.ReadLine()) != null)
-                if (line.Trim().Length > 0) Do(line.Trim());
+            {
+                try { if (line.Trim().Length > 0) Do(line.Trim()); }
+                catch (CommandException ex) { output.Write("? " + ex.Message + "\n"); }
+            }
         }
 
         public string Do(string command) => Run(command, () => Execute(command));
@@ -90,7 +93,7 @@ namespace Phone
             {
                 var answer = command.Equals(questionAccept, StringComparison.OrdinalIgnoreCase);
                 if (!answer && !command.Equals(questionCancel, StringComparison.OrdinalIgnoreCase))
-                    throw new ArgumentException("Answer " + questionAccept + " or " + questionCancel);
+                    throw new CommandException("Answer " + questionAccept + " or " + questionCancel);
                 var q = question;
                 question = null;
                 q.SetResult(answer);
@@ -102,7 +105,7 @@ namespace Phone
             var set = System.Text.RegularExpressions.Regex.Match(command, @"^(\S+)\s*=\s*(.*)$");
             var pick = System.Text.RegularExpressions.Regex.Match(command, @"^(\S+)\s+(\d+)$");
             var name = set.Success ? set.Groups[1].Value : pick.Success ? pick.Groups[1].Value : command;
-            var target = Find(name) ?? throw new ArgumentException("No '" + name + "' on this page");
+            var target = Find(name) ?? throw new CommandException("No '" + name + "' on this page");
             if (set.Success) SetValue(target, set.Groups[2].Value.Trim());
             else if (pick.Success) Pick(target, int.Parse(pick.Groups[2].Value));
             else Tap(target);
@@ -113,20 +116,20 @@ namespace Phone
             switch (target)
             {
                 case InputView input: input.Text = value; break;
-                case DatePicker date: date.Date = DateTime.ParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture); break;
-                case TimePicker time: time.Time = TimeSpan.ParseExact(value, @"hh\:mm", CultureInfo.InvariantCulture); break;
+                case DatePicker date when DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d): date.Date = d; break;
+                case TimePicker time when TimeSpan.TryParseExact(value, @"hh\:mm", CultureInfo.InvariantCulture, out var t): time.Time = t; break;
                 case Switch sw: sw.IsToggled = value == "on"; break;
                 case SwitchCell cell when cell.IsEnabled: cell.On = value == "on"; break;
-                case SwitchCell _: throw new InvalidOperationException("That switch is disabled");
-                default: throw new ArgumentException("Nothing to type into");
+                case SwitchCell _: throw new CommandException("That switch is disabled");
+                default: throw new CommandException("Can't set that to '" + value + "'");
             }
         }
 
         static void Pick(object target, int index)
         {
             if (target is Picker picker) picker.SelectedIndex = index;
-            else if (target is ListView list) list.SendItemTapped(Rows(list)[index]);
-            else throw new ArgumentException("Nothing to pick from");
+            else if (target is ListView list && index < Rows(list).Count) list.SendItemTapped(Rows(list)[index]);
+            else throw new CommandException("Nothing to pick there");
         }
 
         static void Tap(object target)
@@ -136,7 +139,7 @@ namespace Phone
                 case Button button: button.SendClicked(); break;
                 case ToolbarItem item: item.Activate(); break;
                 case View view when view.GestureRecognizers.Count > 0: view.GestureRecognizers.ToList().ForEach(g => g.SendTapped(view)); break;
-                default: throw new ArgumentException("Nothing to tap");
+                default: throw new CommandException("Nothing to tap");
             }
         }
 
@@ -214,5 +217,11 @@ namespace Phone
             cell.BindingContext = item;
             return string.Join(" | ", Walk(cell).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)));
         }
+    }
+
+    /// <summary>A command the screen can't carry out (no such control, nothing to tap); the run goes on.</summary>
+    public class CommandException : Exception
+    {
+        public CommandException(string message) : base(message) { }
     }
 }

@@ -81,7 +81,7 @@ namespace ELROLIN.Views
             }
             if (CmbSubEsp.SelectedIndex >= 0)
             {
-                Actualiza.CodSubespecialidad = Sub.CodEspecialidad;
+                Actualiza.CodSubespecialidad = Sub.CodSubEspecialidad;
             }
             else
             {
