@@ -38,6 +38,9 @@ namespace ELROLIN.Tests
             Screen = Host.Program.Start(Phone);
         }
 
+        /// <summary>Starts the app again on the same phone, as after closing it.</summary>
+        public string Restart() => Screen = Host.Program.Start(Phone);
+
         public static void Device(string setting, string value) => Environment.SetEnvironmentVariable("DEVICE_" + setting, value);
 
         /// <summary>Types the commands one by one and returns the last screen.</summary>

@@ -1,5 +1,6 @@
 // Stand-in of Plugin.Calendars: an in-memory device calendar. Adding a calendar gives it an
-// ExternalID; events are kept per calendar.
+// ExternalID; events are kept per calendar. Like the device's calendar provider, each call
+// completes later, not at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,34 +39,38 @@ namespace Plugin.Calendars.Abstractions
         public List<Calendar> Calendars { get; } = new List<Calendar>();
         public Dictionary<string, List<CalendarEvent>> Events { get; } = new Dictionary<string, List<CalendarEvent>>();
 
-        public Task AddOrUpdateCalendarAsync(Calendar calendar)
+        public async Task AddOrUpdateCalendarAsync(Calendar calendar)
         {
+            await Task.Yield();
             if (calendar.ExternalID == null)
             {
                 calendar.ExternalID = (++nextId).ToString();
                 Calendars.Add(calendar);
                 Events[calendar.ExternalID] = new List<CalendarEvent>();
             }
-            return Task.CompletedTask;
         }
 
-        public Task<Calendar> GetCalendarByIdAsync(string externalId)
-            => Task.FromResult(Calendars.FirstOrDefault(c => c.ExternalID == externalId));
+        public async Task<Calendar> GetCalendarByIdAsync(string externalId)
+        {
+            await Task.Yield();
+            return Calendars.FirstOrDefault(c => c.ExternalID == externalId);
+        }
 
-        public Task<bool> DeleteCalendarAsync(Calendar calendar)
+        public async Task<bool> DeleteCalendarAsync(Calendar calendar)
         {
             if (calendar == null) throw new ArgumentNullException(nameof(calendar));
+            await Task.Yield();
             Events.Remove(calendar.ExternalID);
-            return Task.FromResult(Calendars.Remove(calendar));
+            return Calendars.Remove(calendar);
         }
 
-        public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
+        public async Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
         {
+            await Task.Yield();
             if (calendar == null || !Events.TryGetValue(calendar.ExternalID, out var events))
                 throw new ArgumentException("No such calendar on the device", nameof(calendar));
             calendarEvent.ExternalID = calendar.ExternalID + "-" + (events.Count + 1);
             events.Add(calendarEvent);
-            return Task.CompletedTask;
         }
     }
 }

@@ -43,6 +43,7 @@ namespace Phone
         public string Start(Func<Application> createApp)
         {
             Current = this;
+            Closed = false;
             Device.RuntimePlatform = Device.Android;
             Page.AlertHandler = ShowAlert;
             return Run("(start)", () => createApp());
