@@ -123,16 +123,7 @@ namespace Xamarin.Forms
         public bool Value { get; }
     }
 
-    public class Switch : View
-    {
-        bool toggled;
-        public event EventHandler<ToggledEventArgs> Toggled;
-        public bool IsToggled
-        {
-            get => toggled;
-            set { if (toggled != value) { toggled = value; Toggled?.Invoke(this, new ToggledEventArgs(value)); } }
-        }
-    }
+    public class Switch : View { public bool IsToggled { get; set; } }
 
     public class DatePicker : View
     {
@@ -273,7 +264,6 @@ namespace Xamarin.Forms
         public double A { get; }
         public static readonly Color Default = new Color(-1, -1, -1, -1);
         public static readonly Color White = new Color(1, 1, 1, 1);
-        public static readonly Color Black = new Color(0, 0, 0, 1);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
         public static Color FromHex(string hex)
         {
@@ -292,12 +282,10 @@ namespace Xamarin.Forms
 
     public class ImageSource
     {
-        Func<Stream> stream;
         public string File { get; private set; }
         public static ImageSource FromFile(string file) => new ImageSource { File = file };
-        public static ImageSource FromStream(Func<Stream> stream) => new ImageSource { stream = stream, File = "(photo)" };
+        public static ImageSource FromStream(Func<Stream> stream) => new ImageSource { File = "(photo)" };
         public static implicit operator ImageSource(string file) => FromFile(file);
-        public Stream GetStream() => stream?.Invoke();
         public override string ToString() => File;
     }
 }

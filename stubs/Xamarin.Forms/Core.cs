@@ -26,7 +26,6 @@ namespace Xamarin.Forms
     {
         static readonly Dictionary<Type, Type> registered = new Dictionary<Type, Type>();
         static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
-        public static void Register<T>() where T : class => Register<T, T>();
         public static void Register<T, TImpl>() where T : class where TImpl : class, T
         {
             registered[typeof(T)] = typeof(TImpl);
@@ -75,10 +74,7 @@ namespace Xamarin.Forms
     {
         readonly List<Page> stack = new List<Page>();
         public NavigationPage(Page root) { Push(root); }
-        public IReadOnlyList<Page> Stack => stack;
         public Page CurrentPage => stack[stack.Count - 1];
-        public Page RootPage => stack[0];
-        public static void SetHasNavigationBar(object page, bool value) { }
 
         void Push(Page page) { page.Owner = this; stack.Add(page); }
         public Task PushAsync(Page page) { Push(page); return Task.CompletedTask; }

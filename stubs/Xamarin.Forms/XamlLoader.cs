@@ -27,7 +27,7 @@ namespace Xamarin.Forms.Xaml
             return names;
         }
 
-        public static Type ResolveType(XName name, Func<string, XNamespace> prefixes = null)
+        static Type ResolveType(XName name)
         {
             string ns = name.NamespaceName, typeName;
             if (ns == FormsNs)
@@ -36,8 +36,7 @@ namespace Xamarin.Forms.Xaml
                 typeName = ns.Substring(14).Split(';')[0] + "." + name.LocalName;
             else
                 return null;
-            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
-                ?? (ns == FormsNs ? typeof(Page).Assembly.GetType("Xamarin.Forms.Maps." + name.LocalName) : null);
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
         }
 
         static object Build(XElement element, object page, IDictionary<string, object> names)

@@ -18,10 +18,9 @@ namespace Xamarin.Essentials
     public class Location
     {
         public Location() { }
-        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; Timestamp = DateTimeOffset.Now; }
+        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
     }
 
     public class GeolocationRequest
