@@ -81,7 +81,7 @@ namespace Phone
         Task<bool> ShowAlert(Page page, string title, string message, string accept, string cancel)
         {
             Alerts.Add(title + ": " + message + " [" + (accept == null ? cancel : accept + "/" + cancel) + "]");
-            if (accept == null) return Task.CompletedTask.ContinueWith(_ => false);
+            if (accept == null) return Task.FromResult(false);
             questionAccept = accept;
             questionCancel = cancel;
             question = new TaskCompletionSource<bool>();
