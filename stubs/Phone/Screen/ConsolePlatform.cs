@@ -128,8 +128,9 @@ namespace Phone
 
         static void Pick(object target, int index)
         {
+            var rows = target is ListView list ? Rows(list) : null;
             if (target is Picker picker) picker.SelectedIndex = index;
-            else if (target is ListView list && index < Rows(list).Count) list.SendItemTapped(Rows(list)[index]);
+            else if (rows != null && index < rows.Count) ((ListView)target).SendItemTapped(rows[index]);
             else throw new CommandException("Nothing to pick there");
         }
 
