@@ -60,7 +60,7 @@ namespace ELROLIN.Tests
             run.Do("SwPrincipal = off");
             Assert.False(File.Exists(ParamsFile));
             Assert.Null(App.ParamDB.GetParamsDB());
-            Assert.DoesNotContain(calendar, CrossCalendars.Current.Calendars);
+            Assert.DoesNotContain(CrossCalendars.Current.Calendars, c => c.ExternalID == calendar.ExternalID);
             screen = run.Do("back", "BtnConf");
             Assert.Contains("SwPrincipal = off", screen);
             Assert.Contains("SwCalendario = off Activar Calendario (disabled)", screen);

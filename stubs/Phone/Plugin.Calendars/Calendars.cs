@@ -1,9 +1,13 @@
-// Stand-in of Plugin.Calendars: an in-memory device calendar. Adding a calendar gives it an
-// ExternalID; events are kept per calendar. Like the device's calendar provider, each call
-// completes later, not at once.
+// Stand-in of Plugin.Calendars: the device calendar, kept in one file (DeviceCalendars.json) in
+// the app's documents folder beside ELROLIN.db3, read at each call and written at each change, so
+// it lasts from one start to the next as on a phone. Adding a calendar gives it an ExternalID;
+// events are kept per calendar. Like the device's calendar provider, each call completes later,
+// not at once.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 using Plugin.Calendars.Abstractions;
 
@@ -35,18 +39,33 @@ namespace Plugin.Calendars.Abstractions
 
     public class DeviceCalendars
     {
-        int nextId;
-        public List<Calendar> Calendars { get; } = new List<Calendar>();
-        public Dictionary<string, List<CalendarEvent>> Events { get; } = new Dictionary<string, List<CalendarEvent>>();
+        /// <summary>What the device holds, as saved in its file.</summary>
+        public class Store
+        {
+            public int NextId { get; set; }
+            public List<Calendar> Calendars { get; set; } = new List<Calendar>();
+            public Dictionary<string, List<CalendarEvent>> Events { get; set; } = new Dictionary<string, List<CalendarEvent>>();
+        }
+
+        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DeviceCalendars.json");
+
+        static Store Load() => File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
+
+        static void Save(Store store) => File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
+
+        public List<Calendar> Calendars => Load().Calendars;
+        public Dictionary<string, List<CalendarEvent>> Events => Load().Events;
 
         public async Task AddOrUpdateCalendarAsync(Calendar calendar)
         {
             await Task.Yield();
             if (calendar.ExternalID == null)
             {
-                calendar.ExternalID = (++nextId).ToString();
-                Calendars.Add(calendar);
-                Events[calendar.ExternalID] = new List<CalendarEvent>();
+                var store = Load();
+                calendar.ExternalID = (++store.NextId).ToString();
+                store.Calendars.Add(calendar);
+                store.Events[calendar.ExternalID] = new List<CalendarEvent>();
+                Save(store);
             }
         }
 
@@ -60,17 +79,22 @@ namespace Plugin.Calendars.Abstractions
         {
             if (calendar == null) throw new ArgumentNullException(nameof(calendar));
             await Task.Yield();
-            Events.Remove(calendar.ExternalID);
-            return Calendars.Remove(calendar);
+            var store = Load();
+            store.Events.Remove(calendar.ExternalID);
+            var removed = store.Calendars.RemoveAll(c => c.ExternalID == calendar.ExternalID) > 0;
+            Save(store);
+            return removed;
         }
 
         public async Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
         {
             await Task.Yield();
-            if (calendar == null || !Events.TryGetValue(calendar.ExternalID, out var events))
+            var store = Load();
+            if (calendar == null || !store.Events.TryGetValue(calendar.ExternalID, out var events))
                 throw new ArgumentException("No such calendar on the device", nameof(calendar));
             calendarEvent.ExternalID = calendar.ExternalID + "-" + (events.Count + 1);
             events.Add(calendarEvent);
+            Save(store);
         }
     }
 }
