@@ -85,11 +85,12 @@ namespace ELROLIN
                     var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
                     if (location != null)
                     {
-                        xmet.Ping(xauth.Id, location.Latitude.ToString(), location.Longitude.ToString(), "N", battery_level);
+                        await xmet.Ping(xauth.Id, location.Latitude.ToString(), location.Longitude.ToString(), "N", battery_level);
                     }
                     else
                     {
                         await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar");
+                        return;
                     }
                 }
                 else
@@ -97,11 +98,12 @@ namespace ELROLIN
                     var last = await Geolocation.GetLastKnownLocationAsync();
                     if (last != null)
                     {
-                        xmet.Ping(xauth.Id, last.Latitude.ToString(), last.Longitude.ToString(), "Y", battery_level);
+                        await xmet.Ping(xauth.Id, last.Latitude.ToString(), last.Longitude.ToString(), "Y", battery_level);
                     }
                     else
                     {
                         await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar");
+                        return;
                     }
                 }
 

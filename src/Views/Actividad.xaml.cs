@@ -21,7 +21,14 @@ namespace ELROLIN.Views
 
         private async void Init ()
         {
-            CmbActividad.ItemsSource = await met.GetActividades();
+            try
+            {
+                CmbActividad.ItemsSource = await met.GetActividades();
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
+            }
         }
 
         private void CmbActividad_SelectedIndexChanged(object sender, EventArgs e)
@@ -32,21 +39,42 @@ namespace ELROLIN.Views
 
         private async void BtnGuardar_Clicked(object sender, EventArgs e)
         {
-            Location lcn = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-
-            double bateria = Battery.ChargeLevel;
-            ActividadesPlani Guardar = new ActividadesPlani
+            if (CmbActividad.SelectedIndex == -1)
             {
-                Act = act,
-                CodVisitador = usr.Id.ToString(),
-                Correlativo = 0,
-                Longitud = lcn.Longitude.ToString(),
-                Latitud = lcn.Latitude.ToString(),
-                Bateria = bateria
-            };
+                await DisplayAlert("ACTIVIDADES", "Debe elegir una actividad para continuar.", "Aceptar");
+                return;
+            }
+            try
+            {
+                Location lcn = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                if (lcn == null)
+                {
+                    await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar");
+                    return;
+                }
 
-            await met.PostActiPlani(Guardar);
-            await Navigation.PopToRootAsync();
+                double bateria = Battery.ChargeLevel;
+                ActividadesPlani Guardar = new ActividadesPlani
+                {
+                    Act = act,
+                    CodVisitador = usr.Id.ToString(),
+                    Correlativo = 0,
+                    Longitud = lcn.Longitude.ToString(),
+                    Latitud = lcn.Latitude.ToString(),
+                    Bateria = bateria
+                };
+
+                await met.PostActiPlani(Guardar);
+                await Navigation.PopToRootAsync();
+            }
+            catch (PermissionException)
+            {
+                await DisplayAlert("Geolocalización", "Configure el GPS del disposivtivo", "Aceptar");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
+            }
         }
     }
 }

@@ -98,7 +98,7 @@ namespace ELROLIN.Views
 
                             var sData = Newtonsoft.Json.JsonConvert.SerializeObject(fields);
                             var url = string.Format("api/Extraordinarios");
-                            var response2 = client.PostAsync(url, new StringContent(sData, Encoding.UTF8, "application/json")).Result;
+                            var response2 = await client.PostAsync(url, new StringContent(sData, Encoding.UTF8, "application/json"));
                             response2.EnsureSuccessStatusCode();
                         }
 
@@ -154,6 +154,8 @@ namespace ELROLIN.Views
                     await DisplayAlert("Geolocalización", ex.ToString(), "Aceptar");
 
                 }
+                WaitIndicator.IsRunning = false;
+                BtnAceptar.IsEnabled = true;
 
 
             }

@@ -65,9 +65,14 @@ namespace ELROLIN.Views
             LblRecibe.Text = Diasrecibe;
             GetHistorico(iMedico.NombreMedico, iMedico.CodMedico);
             GetParrilla(iMedico.CodMedico);
-            PersonalList.ItemsSource = await mnt.GetComPersonal(iMedico.CodMedico.ToString(), "O");
-            SolList.ItemsSource = await mnt.GetSolicitudes(cterr.Id.ToString(), plani, iMedico.CodMedico.ToString());
-            TareasList.ItemsSource = await mnt.GetTareasVisita(cterr.Id.ToString(), iMedico.CodMedico.ToString());
+            try
+            {
+                PersonalList.ItemsSource = await mnt.GetComPersonal(iMedico.CodMedico.ToString(), "O");
+                SolList.ItemsSource = await mnt.GetSolicitudes(cterr.Id.ToString(), plani, iMedico.CodMedico.ToString());
+                TareasList.ItemsSource = await mnt.GetTareasVisita(cterr.Id.ToString(), iMedico.CodMedico.ToString());
+            }
+            catch (Exception ex)
+            { await DisplayAlert("Error", ex.ToString(), "Aceptar"); }
         }
 
         async void GetHistorico(string Medico, int Codigo)
@@ -99,20 +104,25 @@ namespace ELROLIN.Views
         async void GetParrilla(int Codigo)
         {
             List<ParrillaPromo> Promo = new List<ParrillaPromo>();
-            using (var client = new HttpClient())
+            try
             {
-                client.BaseAddress = new Uri(Cnt.LoginUrl);
-                string controller = "/api/ParrillaPromo/" + Codigo.ToString();
-                client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage response = await client.GetAsync(string.Format(controller));
-                if (response.IsSuccessStatusCode)
+                using (var client = new HttpClient())
                 {
-                    var rest = response.Content.ReadAsStringAsync();
-                    Promo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ParrillaPromo>>(rest.Result);
+                    client.BaseAddress = new Uri(Cnt.LoginUrl);
+                    string controller = "/api/ParrillaPromo/" + Codigo.ToString();
+                    client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+                    HttpResponseMessage response = await client.GetAsync(string.Format(controller));
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var rest = response.Content.ReadAsStringAsync();
+                        Promo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ParrillaPromo>>(rest.Result);
+                    }
+                    else
+                    { await DisplayAlert("CARGA INVALIDA", "No es posible cargar la información de la planificación", "Aceptar"); }
                 }
-                else
-                { await DisplayAlert("CARGA INVALIDA", "No es posible cargar la información de la planificación", "Aceptar"); }
             }
+            catch (Exception ex)
+            { await DisplayAlert("Error", ex.ToString(), "Aceptar"); }
             if (Promo.Count > 0)
             {
                 foreach (var x in Promo)
@@ -136,30 +146,39 @@ namespace ELROLIN.Views
                 Telefono = iMedico.TelefonoMedico,
                 TelSecretaria = iMedico.TelefonoSecretaria,
             };
-            Sesiones sesion = await mnt.GetSesiones(cterr.Id.ToString(), "C");
-            if (sesion.CodEntidad != null)
+            try
             {
-                if (sesion.CodEntidad == info.CodMedico.ToString())
-                { await Navigation.PushAsync(new PlaniMnt(info, cterr)); }
-                else
-                { await DisplayAlert("Check IN", "Cuenta con una proceso de visita pendiente de finalizar. código médico (" + sesion.CodEntidad + ") ", "OK"); }
-            }
-            else
-            {
-                Location loc = new Location();
-                loc = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-                Sesiones IsSesion = new Sesiones
+                Sesiones sesion = await mnt.GetSesiones(cterr.Id.ToString(), "C");
+                if (sesion.CodEntidad != null)
                 {
-                    Correlativo = Convert.ToInt32(plani),
-                    Identificador = cterr.Id.ToString(),
-                    CodEntidad = info.CodMedico.ToString(),
-                    Longitud = loc.Longitude.ToString(),
-                    Latitud = loc.Latitude.ToString(),
-                    Tipo = "C"
-                };
-                await mnt.PostSesion(IsSesion);
-                await Navigation.PushAsync(new PlaniMnt(info, cterr));
+                    if (sesion.CodEntidad == info.CodMedico.ToString())
+                    { await Navigation.PushAsync(new PlaniMnt(info, cterr)); }
+                    else
+                    { await DisplayAlert("Check IN", "Cuenta con una proceso de visita pendiente de finalizar. código médico (" + sesion.CodEntidad + ") ", "OK"); }
+                }
+                else
+                {
+                    Location loc = new Location();
+                    loc = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                    if (loc == null)
+                    { await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar"); return; }
+                    Sesiones IsSesion = new Sesiones
+                    {
+                        Correlativo = Convert.ToInt32(plani),
+                        Identificador = cterr.Id.ToString(),
+                        CodEntidad = info.CodMedico.ToString(),
+                        Longitud = loc.Longitude.ToString(),
+                        Latitud = loc.Latitude.ToString(),
+                        Tipo = "C"
+                    };
+                    await mnt.PostSesion(IsSesion);
+                    await Navigation.PushAsync(new PlaniMnt(info, cterr));
+                }
             }
+            catch (PermissionException)
+            { await DisplayAlert("Geolocalización", "Configure el GPS del disposivtivo", "Aceptar"); }
+            catch (Exception ex)
+            { await DisplayAlert("Error", ex.ToString(), "Aceptar"); }
         }
 
         async void BtnHist_Clicked(object sender, System.EventArgs e)

@@ -52,8 +52,8 @@ namespace Api
             app.MapGet("/api/SubEspecialidad", () => s.SubEspecialidades);
             app.MapGet("/api/Actividades", () => s.Actividades);
 
-            app.MapGet("/api/Auth/{usuario}/{clave}/{offline}", (string usuario, string clave, string offline) =>
-                s.Usuarios.FirstOrDefault(u => u.UserLogin == usuario && u.ClaveLogin == clave) ?? new Auth { Id = 0 });
+            app.MapPost("/api/Auth", (Credenciales c) =>
+                s.Usuarios.FirstOrDefault(u => u.UserLogin == c.usuario && u.ClaveLogin == c.clave) ?? new Auth { Id = 0 });
 
             app.MapGet("/api/DbVmEncPlan/{territorio}", (int territorio) => s.Planes
                 .Where(p => p.CodTerritorio == territorio && p.Estatus == "A")
@@ -288,4 +288,7 @@ namespace Api
                     && (muni == "0" || m.CodMunicipio.ToString() == muni)).ToList();
         }
     }
+
+    /// <summary>The login's body: user, password and whether the phone has no data service.</summary>
+    public record Credenciales(string usuario, string clave, string offline);
 }

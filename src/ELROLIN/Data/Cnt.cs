@@ -5,7 +5,7 @@ namespace ELROLIN.Data
     public class Cnt
     {
         public static string DbName = "ELROLIN.db3";
-        public static string LoginUrl = "http://203.0.113.10:8107";
+        public static string LoginUrl = "https://203.0.113.10:8107";
 
         public static string ftpUsr = "<FTP_USER>";
         public static string ftpPsw = "<FTP_PASSWORD>";

@@ -43,7 +43,16 @@ namespace ELROLIN.Data
         public Task<List<Municipios>> GetMunicipio() => GetList<Municipios>("/api/Municipios");
 
         public async Task<Auth> AuthValidation(string usuario, string clave, string offline)
-            => await Get<Auth>("/api/Auth/" + Seg(usuario) + "/" + Seg(clave) + "/" + offline) ?? new Auth();
+        {
+            using (var client = new HttpClient())
+            {
+                client.BaseAddress = new Uri(Cnt.LoginUrl);
+                var content = new StringContent(JsonConvert.SerializeObject(new { usuario, clave, offline }), Encoding.UTF8, "application/json");
+                var response = await client.PostAsync("/api/Auth", content);
+                if (!response.IsSuccessStatusCode) return new Auth();
+                return JsonConvert.DeserializeObject<Auth>(await response.Content.ReadAsStringAsync()) ?? new Auth();
+            }
+        }
 
         public Task<List<DbVmEncPlan>> GetEncVal(string territorio) => GetList<DbVmEncPlan>("/api/DbVmEncPlan/" + Seg(territorio));
 

@@ -127,6 +127,7 @@ namespace ELROLIN.Views
                     //================================================
                     // Eliminar el evento en caso de que se tuviera activo
                     //================================================
+                    inParams = App.ParamDB.GetParamsDB();
                     if (inParams != null && inParams.CalendarId != "0")
                     {
                         await AgregarCalendario("Delete");
@@ -178,7 +179,7 @@ namespace ELROLIN.Views
 
         async void SwCalendario_OnChanged(object sender, ToggledEventArgs e)
         {
-            if (CambiosInicio)
+            if (CambiosInicio && SwPrincipal.On)
             {
                 inParams = null;
                 inParams = App.ParamDB.GetParamsDB();
@@ -223,7 +224,8 @@ namespace ELROLIN.Views
                 }
                 catch
                 {
-                    return null;
+                    await DisplayAlert("CALENDARIO", "No es posible crear el calendario en el dispositivo.", "Aceptar");
+                    return "0";
                 }
             }
             else

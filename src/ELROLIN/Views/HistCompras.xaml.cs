@@ -67,15 +67,17 @@ namespace ELROLIN.Views
 
                     foreach (var item in Hist)
                     {
-                        if (DateTime.Now.Month == Convert.ToInt32(item.Mes))
+                        var fecha = DateTime.ParseExact(item.Fecha, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                        int meses = (DateTime.Now.Year - fecha.Year) * 12 + DateTime.Now.Month - fecha.Month;
+                        if (meses == 0)
                         {
                             vigente += 1;
                         }
-                        else if (Convert.ToInt32(item.Mes) >= DateTime.Now.AddMonths(-3).Month && Convert.ToInt32(item.Mes) < DateTime.Now.Month)
+                        else if (meses >= 1 && meses <= 3)
                         {
                             trimestre += 1;
                         }
-                        else if (Convert.ToInt32(item.Mes) < DateTime.Now.AddMonths(-3).Month)
+                        else if (meses > 3)
                         {
                             semestre += 1;
                         }

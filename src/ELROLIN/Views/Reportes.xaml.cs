@@ -21,7 +21,14 @@ namespace ELROLIN.Views
         }
         private async void Init()
         {
-            CmbPlani.ItemsSource = await met.GetEncVal(usr.Id.ToString());
+            try
+            {
+                CmbPlani.ItemsSource = await met.GetEncVal(usr.Id.ToString());
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
+            }
         }
         private void CmbPlani_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -30,14 +37,26 @@ namespace ELROLIN.Views
         }
         private async void BtSolicitar_Clicked(object sender, EventArgs e)
         {
-            sol.CodCobrador = usr.Id.ToString();
-            sol.Parametros = enc.Correlativo.ToString();
-            sol.Esatus = "SO";
-            sol.Tipo = "V";
-            sol.CodSolicitud = 0;
-            await met.PostSolicitudes(sol);
-            await DisplayAlert("REPORTES", "Solicitud enviada correctamente, el reporte llegará a su correo electrónico en breve.", "Aceptar");
-            await Navigation.PopToRootAsync();
+            if (CmbPlani.SelectedIndex == -1)
+            {
+                await DisplayAlert("REPORTES", "Debe elegir una planificación para continuar.", "Aceptar");
+                return;
+            }
+            try
+            {
+                sol.CodCobrador = usr.Id.ToString();
+                sol.Parametros = enc.Correlativo.ToString();
+                sol.Esatus = "SO";
+                sol.Tipo = "V";
+                sol.CodSolicitud = 0;
+                await met.PostSolicitudes(sol);
+                await DisplayAlert("REPORTES", "Solicitud enviada correctamente, el reporte llegará a su correo electrónico en breve.", "Aceptar");
+                await Navigation.PopToRootAsync();
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
+            }
         }
     }
 }

@@ -79,7 +79,7 @@ namespace ELROLIN.Views
                     {
                         client.BaseAddress = new Uri(Cnt.LoginUrl);
                         var url = $"api/VmProspecto";
-                        client.PostAsync(string.Format(url), new StringContent(JsonConvert.SerializeObject(iPro), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+                        (await client.PostAsync(string.Format(url), new StringContent(JsonConvert.SerializeObject(iPro), Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
                     }
 
                     var iMedia = new Media();

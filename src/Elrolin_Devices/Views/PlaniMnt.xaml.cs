@@ -109,7 +109,7 @@ namespace ELROLIN.Views
                                 {
                                     httpClient.BaseAddress = new Uri(Cnt.LoginUrl);
                                     var json = "api/VmVisita";
-                                    var response = httpClient.PostAsync(string.Format(json), new StringContent(JsonConvert.SerializeObject(visita), Encoding.UTF8, "application/json")).Result;
+                                    var response = await httpClient.PostAsync(string.Format(json), new StringContent(JsonConvert.SerializeObject(visita), Encoding.UTF8, "application/json"));
                                     response.EnsureSuccessStatusCode();
                                 }
 
@@ -157,6 +157,8 @@ namespace ELROLIN.Views
                         {
                             await DisplayAlert("Geolocalización", ex.ToString(), "Aceptar");
                         }
+                        WaitIndicator.IsRunning = false;
+                        BtnAceptar.IsEnabled = true;
                     }
                 }
             }

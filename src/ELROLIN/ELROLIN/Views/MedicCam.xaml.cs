@@ -132,21 +132,28 @@ namespace ELROLIN.Views
         async void GetParrilla(int Codigo)
         {
             List<ParrillaPromo> Promo = new List<ParrillaPromo>();
-            using (var client = new HttpClient())
+            try
             {
-                client.BaseAddress = new Uri(Cnt.LoginUrl);
-                string endpoint = "/api/ParrillaPromo/"+Codigo.ToString();
-                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var response = await client.GetAsync(String.Format(endpoint));
-                if (response.IsSuccessStatusCode)
+                using (var client = new HttpClient())
                 {
-                    var content = response.Content.ReadAsStringAsync();
-                    Promo = JsonConvert.DeserializeObject<List<ParrillaPromo>>(content.Result.ToString());
+                    client.BaseAddress = new Uri(Cnt.LoginUrl);
+                    string endpoint = "/api/ParrillaPromo/"+Codigo.ToString();
+                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    var response = await client.GetAsync(String.Format(endpoint));
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var content = response.Content.ReadAsStringAsync();
+                        Promo = JsonConvert.DeserializeObject<List<ParrillaPromo>>(content.Result.ToString());
+                    }
+                    else
+                    {
+                        await DisplayAlert("CARGA INVALIDA", "No es posible cargar la información de la planificación", "Aceptar");
+                    }
                 }
-                else
-                {
-                    await DisplayAlert("CARGA INVALIDA", "No es posible cargar la información de la planificación", "Aceptar");
-                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
             }
             if (Promo.Count > 0)
             {
@@ -161,35 +168,51 @@ namespace ELROLIN.Views
 
         async void BtnContinuar_Clicked(object sender, EventArgs e)
         {
-            Models.Sesiones XSesion = new Sesiones();
-            XSesion = await mnt.GetSesiones(cterr.Id.ToString(), "E");
-            if (XSesion.CodEntidad != null)
+            try
             {
-                if (XSesion.CodEntidad == LblCodigo.Text)
+                Models.Sesiones XSesion = new Sesiones();
+                XSesion = await mnt.GetSesiones(cterr.Id.ToString(), "E");
+                if (XSesion.CodEntidad != null)
                 {
-                    await Navigation.PushAsync(new MedicMnt(cterr, LblCodigo.Text, LblMedico.Text));
+                    if (XSesion.CodEntidad == LblCodigo.Text)
+                    {
+                        await Navigation.PushAsync(new MedicMnt(cterr, LblCodigo.Text, LblMedico.Text));
+                    }
+                    else
+                    {
+                        await DisplayAlert("Check IN", string.Format("{0}{1}{2}", @"Cuenta con una proceso de visita pendiente de finalizar. código médico (", XSesion.CodEntidad,") "), "OK");
+                    }
+
                 }
                 else
                 {
-                    await DisplayAlert("Check IN", string.Format("{0}{1}{2}", @"Cuenta con una proceso de visita pendiente de finalizar. código médico (", XSesion.CodEntidad,") "), "OK");
+                    Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                    if (location == null)
+                    {
+                        await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar");
+                        return;
+                    }
+                    Sesiones nSesion = new Sesiones()
+                    {
+
+                        Correlativo = 0,
+                        Identificador = cterr.Id.ToString(),
+                        CodEntidad = LblCodigo.Text,
+                        Longitud = location.Longitude.ToString(),
+                        Latitud = location.Latitude.ToString(),
+                        Tipo = "E"
+                    };
+                    await mnt.PostSesion(nSesion);
+                    await Navigation.PushAsync(new MedicMnt(cterr, LblCodigo.Text, LblMedico.Text));
                 }
-
             }
-            else
+            catch (PermissionException)
             {
-                Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-                Sesiones nSesion = new Sesiones()
-                {
-
-                    Correlativo = 0,
-                    Identificador = cterr.Id.ToString(),
-                    CodEntidad = LblCodigo.Text,
-                    Longitud = location.Longitude.ToString(),
-                    Latitud = location.Latitude.ToString(),
-                    Tipo = "E"
-                };
-                await mnt.PostSesion(nSesion);
-                await Navigation.PushAsync(new MedicMnt(cterr, LblCodigo.Text, LblMedico.Text));
+                await DisplayAlert("Geolocalización", "Configure el GPS del disposivtivo", "Aceptar");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.ToString(), "Aceptar");
             }
         }
 
