@@ -50,6 +50,15 @@ namespace ELROLIN.Tests
             return Screen;
         }
 
+        /// <summary>Types the commands while the API can't be reached, as with no coverage, and returns the last screen.</summary>
+        public string DoUnreachable(params string[] commands)
+        {
+            var url = Cnt.LoginUrl;
+            Cnt.LoginUrl = "http://127.0.0.1:1";
+            try { return Do(commands); }
+            finally { Cnt.LoginUrl = url; }
+        }
+
         public string Login(string user = "jperez", string password = "1234") => Do("TxtUsuario = " + user, "TxtClave = " + password, "BtnIngreso");
 
         public void Dispose()

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace ELROLIN.Tests
@@ -9,8 +11,13 @@ namespace ELROLIN.Tests
         {
             using var run = new AppRun();
             Assert.Contains("[BtnIngreso] INGRESAR", run.Screen);
-            Assert.Contains("== MENÚ ==", run.Login());
+            var console = Console.Out;
+            var requests = new StringWriter();
+            Console.SetOut(requests);
+            try { Assert.Contains("== MENÚ ==", run.Login()); }
+            finally { Console.SetOut(console); }
             Assert.Contains("[BtnSalir] SALIR", run.Screen);
+            Assert.DoesNotContain("1234", requests.ToString());
         }
 
         [Theory]

@@ -82,7 +82,11 @@ namespace ELROLIN.Tests
             var ping = run.Store.Pings.Single();
             Assert.Equal((101, "14.5", "-90.25", 0.42, "N"), (ping.CodTerritorio, ping.Latitud, ping.Longitud, ping.Bateria, ping.Actualizado));
             AppRun.Device("GPS", "none");
-            Assert.Contains("No es posible determinar su localización", run.Do("BtnPing"));
+            var screen = run.Do("BtnPing");
+            Assert.Contains("No es posible determinar su localización", screen);
+            Assert.DoesNotContain("Enviado exitosamente", screen);
+            AppRun.Device("GPS", null);
+            Assert.DoesNotContain("Enviado exitosamente", run.DoUnreachable("BtnPing"));
             Assert.Single(run.Store.Pings);
         }
 
@@ -91,9 +95,16 @@ namespace ELROLIN.Tests
         {
             using var run = new AppRun();
             run.Login();
-            var screen = run.Do("BtnActividad");
+            Assert.Contains("Connection refused", run.DoUnreachable("BtnActividad"));
+            var screen = run.Do("back", "BtnActividad");
             Assert.Contains("2) ENTREGA DE MUESTRAS", screen);
-            Assert.Contains("== MENÚ ==", run.Do("CmbActividad 1", "BtnGuardar"));
+            Assert.Contains("Debe elegir una actividad para continuar.", run.Do("BtnGuardar"));
+            AppRun.Device("GPS", "none");
+            Assert.Contains("No es posible determinar su localización", run.Do("CmbActividad 1", "BtnGuardar"));
+            AppRun.Device("GPS", null);
+            Assert.Contains("Connection refused", run.DoUnreachable("BtnGuardar"));
+            Assert.Empty(run.Store.ActividadesPlani);
+            Assert.Contains("== MENÚ ==", run.Do("BtnGuardar"));
             var activity = run.Store.ActividadesPlani.Single();
             Assert.Equal((2, "101", "14.6349", "-90.5069", 0.8), (activity.Act.CodActividad, activity.CodVisitador, activity.Latitud, activity.Longitud, activity.Bateria));
         }
@@ -103,7 +114,11 @@ namespace ELROLIN.Tests
         {
             using var run = new AppRun();
             run.Login();
-            var screen = run.Do("BtnReportes", "CmbPlani 1", "BtSolicitar");
+            Assert.Contains("Connection refused", run.DoUnreachable("BtnReportes"));
+            Assert.Contains("Debe elegir una planificación para continuar.", run.Do("back", "BtnReportes", "BtSolicitar"));
+            Assert.Contains("Connection refused", run.DoUnreachable("CmbPlani 1", "BtSolicitar"));
+            Assert.Empty(run.Store.Solicitudes);
+            var screen = run.Do("BtSolicitar");
             Assert.Contains("el reporte llegará a su correo electrónico en breve", screen);
             Assert.Contains("== MENÚ ==", screen);
             var request = run.Store.Solicitudes.Single();

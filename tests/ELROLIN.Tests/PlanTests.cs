@@ -105,7 +105,12 @@ namespace ELROLIN.Tests
             run.Store.SolicitudesCambio.Add(new SolCamPlani { CodVisitador = "101", Correlativo = 5001, CodMedico = "1001", Observaciones = "Vacaciones", FechaSugerida = "20/12/2026", Estatus = "P" });
             run.Store.Tareas.Add(new TareasVisita { CodVisitador = "101", CodMedico = 1001, Tarea = "Llevar literatura", Fecha = "03/11/2026", Estado = "P" });
             run.Login();
-            var screen = OpenDoctor(run, 1001);
+            var screen = run.Do("BtnPlani", "CmbPlani 0", "TxtCodigo = 1001", "BtnAceptar");
+            screen = run.DoUnreachable("PlaniListView 0", "BtnContinuar");
+            Assert.Contains("Connection refused", screen);
+            Assert.Contains("== Visita ==", screen);
+            Assert.Empty(run.Store.Sesiones);
+            screen = run.Do("back", "PlaniListView 0");
             Assert.Contains("LblMedico: DR. CARLOS MENDEZ", screen);
             Assert.Contains("LblEsp: PEDIATRIA", screen);
             Assert.Contains("LblRecibe: Lu-Mi-Vi", screen);
@@ -132,6 +137,8 @@ namespace ELROLIN.Tests
             Assert.Contains("¿Desea remover la tarea seleccionada?", screen);
             screen = run.Do("Sí");
             Assert.Contains("TrList: 2 row(s)", screen);
+            Assert.Contains("Connection refused", run.DoUnreachable("BtnAceptar"));
+            Assert.Empty(run.Store.Visitas);
             Assert.Contains("== MENÚ ==", run.Do("BtnAceptar"));
 
             var visit = run.Store.Visitas.Single();
@@ -151,6 +158,10 @@ namespace ELROLIN.Tests
             AppRun.Device("CAMERA_PHOTO", run.Photo);
             run.Login();
             OpenDoctor(run, 1002);
+            AppRun.Device("GPS", "none");
+            Assert.Contains("No es posible determinar su localización", run.Do("BtnContinuar"));
+            Assert.Empty(run.Store.Sesiones);
+            AppRun.Device("GPS", null);
             Assert.Contains("Ingrese sus observaciones.", run.Do("BtnContinuar", "BtnAceptar"));
             Assert.Contains("Debe incluir una fotografía para finalizar.", run.Do("TxtObs = Visita", "BtnAceptar"));
             Assert.Contains("Debe seleccionar una forma de visita", run.Do("BtnFoto", "BtnAceptar"));
@@ -201,17 +212,15 @@ namespace ELROLIN.Tests
         public void Purchase_history_shows_rows_and_counts_by_age()
         {
             using var run = new AppRun();
+            run.Store.Compras.Add(new Purchase { CodTerritorio = 101, CodMedico = 1001, NumFactura = "F-0901", CodArticulo = "A-100", Producto = "PEDIAVIT JARABE 120 ML", Cantidad = 5, MesesAtras = 12 });
             run.Login();
             OpenDoctor(run, 1001);
             var screen = run.Do("BtnHist");
-            Assert.Contains("ComprasList: 5 row(s)", screen);
+            Assert.Contains("ComprasList: 6 row(s)", screen);
             Assert.Contains("LblVigente: 2", screen);
-            Assert.Contains("LblTotal: 5", screen);
-            if (DateTime.Now.Month >= 7)
-            {
-                Assert.Contains("LblTres: 2", screen);
-                Assert.Contains("LblSeis: 1", screen);
-            }
+            Assert.Contains("LblTres: 2", screen);
+            Assert.Contains("LblSeis: 2", screen);
+            Assert.Contains("LblTotal: 6", screen);
         }
 
         [Fact]

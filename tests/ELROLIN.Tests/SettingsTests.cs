@@ -64,6 +64,8 @@ namespace ELROLIN.Tests
             screen = run.Do("back", "BtnConf");
             Assert.Contains("SwPrincipal = off", screen);
             Assert.Contains("SwCalendario = off Activar Calendario (disabled)", screen);
+            run.Do("SwPrincipal = on", "SwCalendario = on", "SwPrincipal = off");
+            Assert.Empty(CrossCalendars.Current.Calendars);
         }
     }
 }
