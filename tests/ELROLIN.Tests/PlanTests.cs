@@ -105,8 +105,8 @@ namespace ELROLIN.Tests
             run.Store.SolicitudesCambio.Add(new SolCamPlani { CodVisitador = "101", Correlativo = 5001, CodMedico = "1001", Observaciones = "Vacaciones", FechaSugerida = "20/12/2026", Estatus = "P" });
             run.Store.Tareas.Add(new TareasVisita { CodVisitador = "101", CodMedico = 1001, Tarea = "Llevar literatura", Fecha = "03/11/2026", Estado = "P" });
             run.Login();
-            var screen = run.Do("BtnPlani", "CmbPlani 0", "TxtCodigo = 1001", "BtnAceptar");
-            screen = run.DoUnreachable("PlaniListView 0", "BtnContinuar");
+            run.Do("BtnPlani", "CmbPlani 0", "TxtCodigo = 1001", "BtnAceptar");
+            var screen = run.DoUnreachable("PlaniListView 0", "BtnContinuar");
             Assert.Contains("Connection refused", screen);
             Assert.Contains("== Visita ==", screen);
             Assert.Empty(run.Store.Sesiones);

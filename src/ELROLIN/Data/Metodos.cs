@@ -14,13 +14,15 @@ namespace ELROLIN.Data
     {
         static string Seg(string value) => Uri.EscapeDataString(value ?? "");
 
-        async Task<T> Get<T>(string url) where T : class
+        /// <summary>Reads a T from the API: a GET, or a POST of the body when one is given; null when refused.</summary>
+        async Task<T> Get<T>(string url, object body = null) where T : class
         {
             using (var client = new HttpClient())
             {
                 client.BaseAddress = new Uri(Cnt.LoginUrl);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var response = await client.GetAsync(url);
+                var response = body == null ? await client.GetAsync(url)
+                    : await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
                 if (!response.IsSuccessStatusCode) return null;
                 return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
             }
@@ -43,16 +45,7 @@ namespace ELROLIN.Data
         public Task<List<Municipios>> GetMunicipio() => GetList<Municipios>("/api/Municipios");
 
         public async Task<Auth> AuthValidation(string usuario, string clave, string offline)
-        {
-            using (var client = new HttpClient())
-            {
-                client.BaseAddress = new Uri(Cnt.LoginUrl);
-                var content = new StringContent(JsonConvert.SerializeObject(new { usuario, clave, offline }), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync("/api/Auth", content);
-                if (!response.IsSuccessStatusCode) return new Auth();
-                return JsonConvert.DeserializeObject<Auth>(await response.Content.ReadAsStringAsync()) ?? new Auth();
-            }
-        }
+            => await Get<Auth>("/api/Auth", new { usuario, clave, offline }) ?? new Auth();
 
         public Task<List<DbVmEncPlan>> GetEncVal(string territorio) => GetList<DbVmEncPlan>("/api/DbVmEncPlan/" + Seg(territorio));
 
