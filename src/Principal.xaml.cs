@@ -16,14 +16,14 @@ namespace ELROLIN
         Auth xauth = new Auth();
         List<Departamentos> mDepto = new List<Departamentos>();
         List<Municipios> mMuni = new List<Municipios>();
-        List<DbVmEncPlan> Planix = new List<DbVmEncPlan>();
+        List<DbVmEncPlan> mPlanis = new List<DbVmEncPlan>();
         public Principal (Auth resultado, List<Departamentos> Dep, List<Municipios> Muni, List<DbVmEncPlan> Planis)
 		{
 			InitializeComponent ();
             xauth = resultado;
             mDepto = Dep;
             mMuni = Muni;
-            Planix = Planis;
+            mPlanis = Planis;
 		}
         private async void BtnDash_Clicked(object sender, EventArgs e)
         {
@@ -31,7 +31,7 @@ namespace ELROLIN
         }
         private async void BtnPlani_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushAsync(new PlaniEnc(xauth, mDepto, mMuni, Planix));
+            await Navigation.PushAsync(new PlaniEnc(xauth, mDepto, mMuni, mPlanis));
         }
         private async void BtnPros_Clicked(object sender, EventArgs e)
         {

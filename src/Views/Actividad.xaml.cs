@@ -46,8 +46,8 @@ namespace ELROLIN.Views
             }
             try
             {
-                Location lcn = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-                if (lcn == null)
+                Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                if (location == null)
                 {
                     await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar");
                     return;
@@ -59,8 +59,8 @@ namespace ELROLIN.Views
                     Act = act,
                     CodVisitador = usr.Id.ToString(),
                     Correlativo = 0,
-                    Longitud = lcn.Longitude.ToString(),
-                    Latitud = lcn.Latitude.ToString(),
+                    Longitud = location.Longitude.ToString(),
+                    Latitud = location.Latitude.ToString(),
                     Bateria = bateria
                 };
 

@@ -19,7 +19,7 @@ namespace ELROLIN.Views
         public List<Departamentos> DepList { get; set; }
         public List<Municipios> MuniList;
         public List<Municipios> MuniList2;
-        private Auth Trrx = new Auth();
+        private Auth terr = new Auth();
         private Departamentos dp;
         private Municipios dpm;
         public BusquedaMedico(Auth territorio, List<Departamentos> eDep, List<Municipios> eMuni)
@@ -27,7 +27,7 @@ namespace ELROLIN.Views
             InitializeComponent();
             DepList = eDep;
             MuniList = eMuni;
-            Trrx = territorio;
+            terr = territorio;
             CmbDepartamento.ItemsSource = DepList;
 
 
@@ -65,14 +65,14 @@ namespace ELROLIN.Views
                 var m = new Metodos();
                 List<Medico> eMedList = new List<Medico>();
 
-                eMedList = await m.GetMedicos(Trrx.Id.ToString(), Busqueda);
+                eMedList = await m.GetMedicos(terr.Id.ToString(), Busqueda);
                 if (eMedList.Count == 0)
                 {
                     await DisplayAlert("Busqueda", "No existen registros que coincidan con el criterio de búsqueda", "Aceptar");
                 }
                 else
                 {
-                    await Navigation.PushAsync(new MedicList(Trrx, eMedList));
+                    await Navigation.PushAsync(new MedicList(terr, eMedList));
                 }
             }
         }

@@ -11,22 +11,22 @@ namespace ELROLIN.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ControlMapa : ContentPage
 	{
-        public ControlMapa (Diario mmp)
+        public ControlMapa (Diario diario)
 		{
 			InitializeComponent ();
 
             Pin pin = new Pin
             {
                 Type = PinType.Place,
-                Position = new Position(Convert.ToDouble(mmp.Latitud), Convert.ToDouble(mmp.Longitud)),
-                Label = mmp.Medico,
-                Address = mmp.Direccion,
+                Position = new Position(Convert.ToDouble(diario.Latitud), Convert.ToDouble(diario.Longitud)),
+                Label = diario.Medico,
+                Address = diario.Direccion,
                 MarkerId = "Xamarin"
             };            
 
             MapView.Pins.Add(pin);
             MapView.MoveToRegion(MapSpan.FromCenterAndRadius(
-                new Position(Convert.ToDouble(mmp.Latitud), Convert.ToDouble(mmp.Longitud)), Distance.FromMiles(1.0)));
+                new Position(Convert.ToDouble(diario.Latitud), Convert.ToDouble(diario.Longitud)), Distance.FromMiles(1.0)));
         }
 
         void Street_OnClicked(object sender, EventArgs e)

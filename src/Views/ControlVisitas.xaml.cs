@@ -14,10 +14,10 @@ namespace ELROLIN.Views
     public partial class ControlVisitas : ContentPage
     {
         string Terr;
-        public ControlVisitas(string Terx)
+        public ControlVisitas(string territorio)
         {
             InitializeComponent ();
-            Terr = Terx;
+            Terr = territorio;
             Init();
         }
 
@@ -26,14 +26,14 @@ namespace ELROLIN.Views
             try
             {
                 List<Models.Diario> plan;
-                string Diar = DTVisita.Date.ToString("ddxMMxyyyy");
+                string fecha = DTVisita.Date.ToString("ddxMMxyyyy");
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string brb = "";
-                    brb = "/api/Diario/" + Terr + "/" + Diar;
+                    string endpoint = "";
+                    endpoint = "/api/Diario/" + Terr + "/" + fecha;
                     client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-                    HttpResponseMessage response = await client.GetAsync(string.Format(brb, Array.Empty<object>()));
+                    HttpResponseMessage response = await client.GetAsync(string.Format(endpoint, Array.Empty<object>()));
                     if (response.IsSuccessStatusCode)
                     {
                         var content = response.Content.ReadAsStringAsync().Result;

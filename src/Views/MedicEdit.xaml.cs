@@ -15,7 +15,7 @@ namespace ELROLIN.Views
         public List<SubEspecialidad> SbList;
         public List<SubEspecialidad> SbList2;
         string vueltax;
-        int IIMED;
+        int iMed;
         int iEsp;
         int iSub;
         Models.Auth terr = new Models.Auth();
@@ -33,7 +33,7 @@ namespace ELROLIN.Views
             Data.Metodos metodos = new Data.Metodos();
             CmbEsp.ItemsSource = await metodos.GetEspecialidades();
             SbList = await metodos.GetSubEspecialidades();
-            IIMED = xMedico.CodMedico;
+            iMed = xMedico.CodMedico;
             TxtDireccion.Text = xMedico.Direccion;
             TxtTel.Text = xMedico.TelefonoMedico;
             TxtSec.Text = xMedico.NombreSecretaria;
@@ -58,7 +58,7 @@ namespace ELROLIN.Views
         private async void BtnAceptar_Clicked(object sender, EventArgs e)
         {
             Medico Actualiza = new Medico();
-            Actualiza.CodMedico = IIMED;
+            Actualiza.CodMedico = iMed;
             Actualiza.Direccion = TxtDireccion.Text;
             Actualiza.TelefonoMedico = TxtTel.Text;
             Actualiza.NombreSecretaria = TxtSec.Text;

@@ -16,7 +16,7 @@ namespace ELROLIN.Views
             InitializeComponent();
            PlaniListView.ItemsSource = medico;
            tempdata = medico;
-           trrx = territorio;
+           terr = territorio;
            
           
         }
@@ -24,7 +24,7 @@ namespace ELROLIN.Views
         private async void PlaniListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
            var item = (Medico) e.Item;
-           await Navigation.PushAsync(new MedicCam(item, trrx));
+           await Navigation.PushAsync(new MedicCam(item, terr));
         }
 
         void SearchBar_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
@@ -40,6 +40,6 @@ namespace ELROLIN.Views
                 
             }
         }
-        Auth trrx = new Auth();
+        Auth terr = new Auth();
     }
 }

@@ -98,8 +98,8 @@ namespace ELROLIN.Views
 
                             var sData = Newtonsoft.Json.JsonConvert.SerializeObject(fields);
                             var url = string.Format("api/Extraordinarios");
-                            var response2 = await client.PostAsync(url, new StringContent(sData, Encoding.UTF8, "application/json"));
-                            response2.EnsureSuccessStatusCode();
+                            var response = await client.PostAsync(url, new StringContent(sData, Encoding.UTF8, "application/json"));
+                            response.EnsureSuccessStatusCode();
                         }
 
                         Media oMedia = new Media

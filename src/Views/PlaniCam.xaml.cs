@@ -89,8 +89,8 @@ namespace ELROLIN.Views
                     HttpResponseMessage response = await client.GetAsync(string.Format(controller));
                     if (response.IsSuccessStatusCode)
                     {
-                        var rest = response.Content.ReadAsStringAsync();
-                        LstHistorico = JsonConvert.DeserializeObject<List<VmHistorico>>(rest.Result);
+                        var content = response.Content.ReadAsStringAsync();
+                        LstHistorico = JsonConvert.DeserializeObject<List<VmHistorico>>(content.Result);
                         HistoricoList.ItemsSource = LstHistorico;
                     }
                     else
@@ -114,8 +114,8 @@ namespace ELROLIN.Views
                     HttpResponseMessage response = await client.GetAsync(string.Format(controller));
                     if (response.IsSuccessStatusCode)
                     {
-                        var rest = response.Content.ReadAsStringAsync();
-                        Promo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ParrillaPromo>>(rest.Result);
+                        var content = response.Content.ReadAsStringAsync();
+                        Promo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ParrillaPromo>>(content.Result);
                     }
                     else
                     { await DisplayAlert("CARGA INVALIDA", "No es posible cargar la información de la planificación", "Aceptar"); }
@@ -162,7 +162,7 @@ namespace ELROLIN.Views
                     loc = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
                     if (loc == null)
                     { await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar"); return; }
-                    Sesiones IsSesion = new Sesiones
+                    Sesiones nSesion = new Sesiones
                     {
                         Correlativo = Convert.ToInt32(plani),
                         Identificador = cterr.Id.ToString(),
@@ -171,7 +171,7 @@ namespace ELROLIN.Views
                         Latitud = loc.Latitude.ToString(),
                         Tipo = "C"
                     };
-                    await mnt.PostSesion(IsSesion);
+                    await mnt.PostSesion(nSesion);
                     await Navigation.PushAsync(new PlaniMnt(info, cterr));
                 }
             }

@@ -11,7 +11,7 @@ namespace ELROLIN.Views
     public partial class PlaniDet : ContentPage
     {
         public List<Medico> tempdata;
-        Auth trrx = new Auth();
+        Auth terr = new Auth();
         string corr;
         public PlaniDet(Auth territorio, string correlativo, List<Medico> medico)
         {
@@ -20,12 +20,12 @@ namespace ELROLIN.Views
 
             tempdata = medico;
             corr = correlativo;
-            trrx = territorio;
+            terr = territorio;
         }
         async void PlaniListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Medico len = (Medico)e.Item;
-            await Navigation.PushAsync(new PlaniCam(len, trrx, corr));
+            Medico medico = (Medico)e.Item;
+            await Navigation.PushAsync(new PlaniCam(medico, terr, corr));
 
         }
     }

@@ -23,7 +23,7 @@ namespace ELROLIN.Views
 
 		private DbVmEncPlan plan;
 
-		private Auth Trrx = new Auth();
+		private Auth terr = new Auth();
 
 		public PlaniEnc(Auth territorio, List<Departamentos> eDep, List<Municipios> eMuni, List<DbVmEncPlan> Planis)
 		{
@@ -31,7 +31,7 @@ namespace ELROLIN.Views
 			DepList = eDep;
 			MuniList = eMuni;
 			ePlani = Planis;
-			Trrx = territorio;
+			terr = territorio;
 			Init();
 		}
 
@@ -100,7 +100,7 @@ namespace ELROLIN.Views
 				cadena += "_0";
 			}
 			Metodos metodos = new Metodos();
-			List<Medico> medicos = await metodos.GetMedicos(Trrx.Id.ToString(), cadena);
+			List<Medico> medicos = await metodos.GetMedicos(terr.Id.ToString(), cadena);
 			if (medicos.Count == 0)
 			{
 				await DisplayAlert("Busqueda", "No existen registros que coincidan con el criterio de búsqueda", "Aceptar");
@@ -113,27 +113,27 @@ namespace ELROLIN.Views
 			}
 			if (ChkOrden.IsToggled && !ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(Trrx, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
 					orderby s.CodDia
 					select s).ToList()));
 				return;
 			}
 			if (!ChkOrden.IsToggled && ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(Trrx, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
 					orderby s.Orden
 					select s).ToList()));
 				return;
 			}
 			if (ChkOrden.IsToggled && ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(Trrx, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
 					orderby s.CodDia
 					select s).ThenBy((Medico o) => o.Orden).ToList()));
 			}
 			else
 			{
-				await base.Navigation.PushAsync(new PlaniDet(Trrx, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
 					orderby s.NombreMedico
 					select s).ToList()));
 			}

@@ -16,7 +16,7 @@ namespace ELROLIN.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PlaniMnt : ContentPage
     {
-        string variable;
+        string sPath;
         VmDetPlan info = new VmDetPlan();
         Auth user = new Auth();
         string bolson;
@@ -34,7 +34,7 @@ namespace ELROLIN.Views
 
         private void Init()
         {
-            variable = string.Empty;
+            sPath = string.Empty;
             BtnAceptar.BackgroundColor = Color.FromRgba(63, 127, 191, 255);
             BtnAceptar.TextColor = Color.White;
             TareasList = new ObservableCollection<TareasVisita>();
@@ -49,7 +49,7 @@ namespace ELROLIN.Views
             }
             else
             {
-                if (user.camara == "S" && String.IsNullOrEmpty(variable))
+                if (user.camara == "S" && String.IsNullOrEmpty(sPath))
                 {
                     await DisplayAlert("INCOMPLETO", "Debe incluir una fotografía para finalizar.", "Aceptar");
                 }
@@ -108,8 +108,8 @@ namespace ELROLIN.Views
                                 using (var httpClient = new HttpClient())
                                 {
                                     httpClient.BaseAddress = new Uri(Cnt.LoginUrl);
-                                    var json = "api/VmVisita";
-                                    var response = await httpClient.PostAsync(string.Format(json), new StringContent(JsonConvert.SerializeObject(visita), Encoding.UTF8, "application/json"));
+                                    var url = "api/VmVisita";
+                                    var response = await httpClient.PostAsync(string.Format(url), new StringContent(JsonConvert.SerializeObject(visita), Encoding.UTF8, "application/json"));
                                     response.EnsureSuccessStatusCode();
                                 }
 
@@ -125,7 +125,7 @@ namespace ELROLIN.Views
                                 img.Audt = "ELROLIN - " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
                                 Media objMedia = img;
                                 var met = new Metodos();
-                                await met.InsertMedia(objMedia, variable);
+                                await met.InsertMedia(objMedia, sPath);
 
                                 var tareas = new List<TareasVisita>(TareasList);
                                 await met.PostTareasVisitas(tareas);
@@ -184,7 +184,7 @@ namespace ELROLIN.Views
             if (file == null)
                 return;
 
-            variable = file.Path;
+            sPath = file.Path;
 
             image.Source = ImageSource.FromStream(() =>
             {

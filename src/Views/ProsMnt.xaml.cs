@@ -56,8 +56,8 @@ namespace ELROLIN.Views
 
                 if (location != null)
                 {
-                    string Sexo = "M";
-                    if (CmbTipo.SelectedIndex == 1) { Sexo = "F"; }
+                    string tipo = "M";
+                    if (CmbTipo.SelectedIndex == 1) { tipo = "F"; }
                     var iPro = new VmProspecto
                     {
                         CodPais = "1",
@@ -67,7 +67,7 @@ namespace ELROLIN.Views
                         Prospecto = txtProspecto.Text,
                         Direccion = TxtDir.Text,
                         Telefonos = TxtTel.Text,
-                        Tipo = Sexo,
+                        Tipo = tipo,
                         Transaccion = "ELROLIN",
                         Observaciones = TxtObs.Text,
                         Latitud = location.Latitude.ToString(),
@@ -93,8 +93,8 @@ namespace ELROLIN.Views
                     iMedia.Nombre = iVisitador.Id + DateTime.Now.ToString("yyyy") + DateTime.Now.ToString("MM") + DateTime.Now.ToString("dd") + DateTime.Now.ToString("HH") + DateTime.Now.ToString("mm") + ".jpg";
                     iMedia.Audt = "ELROLIN - " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 
-                    var TodoMedia = new Metodos();
-                    await TodoMedia.InsertMedia(iMedia, sPath);
+                    var metodos = new Metodos();
+                    await metodos.InsertMedia(iMedia, sPath);
 
                     await Navigation.PopToRootAsync();
                 }

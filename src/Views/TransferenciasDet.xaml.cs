@@ -19,48 +19,48 @@ namespace ELROLIN.Views
         }
         async void BtnCargar_Clicked(object sender, EventArgs e)
         {
-            double ttrasn = 0;
-            int ctrasn = 0;
+            double total = 0;
+            int cantidad = 0;
 
             try
             {
                 using (HttpClient client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string stringData = "";
+                    string url = "";
                     string cliente;
 
-                    stringData += "/api/VmTransferencias/" + bauth.Id.ToString() + "/" +
+                    url += "/api/VmTransferencias/" + bauth.Id.ToString() + "/" +
                         DPde.Date.ToString("ddDMMDyyyy") + "/" + DPa.Date.ToString("ddDMMDyyyy");
 
                     client.DefaultRequestHeaders
                           .Accept
                           .Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
-                    var response = await client.GetAsync(String.Format(stringData));
+                    var response = await client.GetAsync(String.Format(url));
 
                     if (response.IsSuccessStatusCode)
                     {
                         string content = response.Content.ReadAsStringAsync().Result.ToString();
-                        List<VmTransferencias> trasnferencias = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VmTransferencias>>(content);
-                        if (trasnferencias.Count > 0)
+                        List<VmTransferencias> transferencias = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VmTransferencias>>(content);
+                        if (transferencias.Count > 0)
                         {
-                            TransList.ItemsSource = trasnferencias;
+                            TransList.ItemsSource = transferencias;
 
                             cliente = string.Empty;
-                            foreach (VmTransferencias item in trasnferencias)
+                            foreach (VmTransferencias item in transferencias)
                             {
                                 if (cliente != item.CodCliente)
                                 {
                                     cliente = item.CodCliente;
-                                    ctrasn++;
+                                    cantidad++;
                                 }
 
-                                ttrasn += item.Total;
+                                total += item.Total;
                             }
 
-                            LblTotal.Text = "TOTAL: " + ttrasn.ToString("###,###,##0.#0");
-                            LblCantidad.Text = "CANTIDAD: " + ctrasn.ToString("###,###,##0");
+                            LblTotal.Text = "TOTAL: " + total.ToString("###,###,##0.#0");
+                            LblCantidad.Text = "CANTIDAD: " + cantidad.ToString("###,###,##0");
                         }
                         else
                         {
