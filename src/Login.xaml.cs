@@ -27,7 +27,7 @@ namespace ELROLIN
         private async void Init()
         {
             Depto = await metodos.GetDepartamentos();
-            Muni = await metodos.GetMunicipio(); ;
+            Muni = await metodos.GetMunicipio();
 
         }
 

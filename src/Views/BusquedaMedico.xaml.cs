@@ -60,12 +60,9 @@ namespace ELROLIN.Views
                     muni = dpm.CodMunicipio.ToString();
                 }
 
-                var Busqueda = string.Empty;
-                Busqueda = "E_0_"+codigo+"_"+medico+"_"+depto+"_"+muni;
+                var Busqueda = "E_0_"+codigo+"_"+medico+"_"+depto+"_"+muni;
                 var m = new Metodos();
-                List<Medico> eMedList = new List<Medico>();
-
-                eMedList = await m.GetMedicos(terr.Id.ToString(), Busqueda);
+                List<Medico> eMedList = await m.GetMedicos(terr.Id.ToString(), Busqueda);
                 if (eMedList.Count == 0)
                 {
                     await DisplayAlert("Busqueda", "No existen registros que coincidan con el criterio de búsqueda", "Aceptar");

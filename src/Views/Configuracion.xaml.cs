@@ -153,7 +153,6 @@ namespace ELROLIN.Views
         {
             if (CambiosInicio)
             {
-                inParams = null;
                 inParams = App.ParamDB.GetParamsDB();
 
                 if (SwHuella.On == true) 
@@ -181,7 +180,6 @@ namespace ELROLIN.Views
         {
             if (CambiosInicio && SwPrincipal.On)
             {
-                inParams = null;
                 inParams = App.ParamDB.GetParamsDB();
 
                 xCal = "0";

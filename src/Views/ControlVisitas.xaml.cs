@@ -30,10 +30,9 @@ namespace ELROLIN.Views
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string endpoint = "";
-                    endpoint = "/api/Diario/" + Terr + "/" + fecha;
+                    string endpoint = "/api/Diario/" + Terr + "/" + fecha;
                     client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-                    HttpResponseMessage response = await client.GetAsync(string.Format(endpoint, Array.Empty<object>()));
+                    HttpResponseMessage response = await client.GetAsync(string.Format(endpoint));
                     if (response.IsSuccessStatusCode)
                     {
                         var content = response.Content.ReadAsStringAsync().Result;

@@ -38,8 +38,7 @@ namespace ELROLIN.Views
 
                 var metodos = new Metodos();
 
-                var cuotas = new Cuotas();
-                cuotas = await metodos.GetCuotas(vTerritorio.ToString(), TxtAnio.Text, vMesNum.ToString());
+                var cuotas = await metodos.GetCuotas(vTerritorio.ToString(), TxtAnio.Text, vMesNum.ToString());
 
                 vColor = "#D2D2D2";
                 if (cuotas != null)

@@ -41,8 +41,7 @@ namespace ELROLIN.Views
                 {
                     client.BaseAddress = new Uri(Data.Cnt.LoginUrl);
 
-                    string sUrl = "";
-                    sUrl = "/api/VmDashboard/" + xCorr;
+                    string sUrl = "/api/VmDashboard/" + xCorr;
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                     var response = await client.GetAsync(string.Format(sUrl));

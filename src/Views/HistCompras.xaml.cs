@@ -48,7 +48,7 @@ namespace ELROLIN.Views
                     if (response.IsSuccessStatusCode)
                     {
                         var content = response.Content.ReadAsStringAsync();
-                        Hist = JsonConvert.DeserializeObject<List<VmHistCompras>>(content.Result.ToString());
+                        Hist = JsonConvert.DeserializeObject<List<VmHistCompras>>(content.Result);
                     }
                     else
                     {

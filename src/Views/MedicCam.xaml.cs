@@ -107,13 +107,12 @@ namespace ELROLIN.Views
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string endpoint = "";
-                    endpoint = "/api/VmHistorico/" + Codigo.ToString();
+                    string endpoint = "/api/VmHistorico/" + Codigo.ToString();
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     var response = await client.GetAsync(String.Format(endpoint));
                     if (response.IsSuccessStatusCode)
                     {
-                        List = JsonConvert.DeserializeObject<List<VmHistorico>>(response.Content.ReadAsStringAsync().Result.ToString());
+                        List = JsonConvert.DeserializeObject<List<VmHistorico>>(response.Content.ReadAsStringAsync().Result);
                         this.HistoricoList.ItemsSource = List;
                     }
                     else
@@ -143,7 +142,7 @@ namespace ELROLIN.Views
                     if (response.IsSuccessStatusCode)
                     {
                         var content = response.Content.ReadAsStringAsync();
-                        Promo = JsonConvert.DeserializeObject<List<ParrillaPromo>>(content.Result.ToString());
+                        Promo = JsonConvert.DeserializeObject<List<ParrillaPromo>>(content.Result);
                     }
                     else
                     {
@@ -170,8 +169,7 @@ namespace ELROLIN.Views
         {
             try
             {
-                Models.Sesiones XSesion = new Sesiones();
-                XSesion = await mnt.GetSesiones(cterr.Id.ToString(), "E");
+                Models.Sesiones XSesion = await mnt.GetSesiones(cterr.Id.ToString(), "E");
                 if (XSesion.CodEntidad != null)
                 {
                     if (XSesion.CodEntidad == LblCodigo.Text)

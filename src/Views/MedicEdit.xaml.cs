@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ELROLIN.Models;
 using System.Linq;
 using Xamarin.Forms;
-using Newtonsoft.Json;
 using System.Globalization;
 
 namespace ELROLIN.Views
@@ -89,7 +88,6 @@ namespace ELROLIN.Views
             }
             Data.Metodos metodos = new Data.Metodos();
             await metodos.UpdateMedic(Actualiza);
-            var ms = JsonConvert.SerializeObject(Actualiza);
            
             await Navigation.PopToRootAsync();
         }

@@ -117,10 +117,8 @@ namespace ELROLIN.Views
                         };
 
 
-                        Media fMedia = oMedia;
-
                         Metodos mWeb = new Metodos();
-                        await mWeb.InsertMedia(fMedia, sPath);
+                        await mWeb.InsertMedia(oMedia, sPath);
 
                         await Navigation.PopToRootAsync();
 
@@ -181,7 +179,7 @@ namespace ELROLIN.Views
                 CompressionQuality = 20,
                 SaveToAlbum = false,
 
-            }); ;
+            });
 
             if (file == null)
             {

@@ -83,8 +83,7 @@ namespace ELROLIN.Views
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string controller = "";
-                    controller = "/api/VmHistorico/" + Codigo.ToString();
+                    string controller = "/api/VmHistorico/" + Codigo.ToString();
                     client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     HttpResponseMessage response = await client.GetAsync(string.Format(controller));
                     if (response.IsSuccessStatusCode)
@@ -158,8 +157,7 @@ namespace ELROLIN.Views
                 }
                 else
                 {
-                    Location loc = new Location();
-                    loc = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                    Location loc = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
                     if (loc == null)
                     { await DisplayAlert("Geolocalización", "No es posible determinar su localización", "Aceptar"); return; }
                     Sesiones nSesion = new Sesiones

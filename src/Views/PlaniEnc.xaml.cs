@@ -45,7 +45,7 @@ namespace ELROLIN.Views
 		{
 			Picker picker = (Picker)sender;
 			dp = (Departamentos)picker.SelectedItem;
-			MuniList2 = MuniList.Where((Municipios x) => x.CodDepartamento.Equals(dp.CodDepartamento)).ToList();
+			MuniList2 = MuniList.Where(x => x.CodDepartamento.Equals(dp.CodDepartamento)).ToList();
 			CmbMunicipio.ItemsSource = MuniList2;
 		}
 
@@ -88,8 +88,7 @@ namespace ELROLIN.Views
 			{
 				municipio = dpm.CodMunicipio.ToString();
 			}
-			string cadena = string.Empty;
-			cadena = "P_" + plan.Correlativo + "_" + codigo + "_" + medico + "_" + departamento + "_" + municipio;
+			string cadena = "P_" + plan.Correlativo + "_" + codigo + "_" + medico + "_" + departamento + "_" + municipio;
 			int diaSemana = (int)DateTime.Now.DayOfWeek;
 			if (ChkOrden.IsToggled)
 			{
@@ -113,27 +112,27 @@ namespace ELROLIN.Views
 			}
 			if (ChkOrden.IsToggled && !ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where(x => x.Estatus.Equals(estado))
 					orderby s.CodDia
 					select s).ToList()));
 				return;
 			}
 			if (!ChkOrden.IsToggled && ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where(x => x.Estatus.Equals(estado))
 					orderby s.Orden
 					select s).ToList()));
 				return;
 			}
 			if (ChkOrden.IsToggled && ChkPOrden.IsToggled)
 			{
-				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where(x => x.Estatus.Equals(estado))
 					orderby s.CodDia
-					select s).ThenBy((Medico o) => o.Orden).ToList()));
+					select s).ThenBy(o => o.Orden).ToList()));
 			}
 			else
 			{
-				await base.Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where((Medico x) => x.Estatus.Equals(estado))
+				await Navigation.PushAsync(new PlaniDet(terr, plan.Correlativo, (from s in medicos.Where(x => x.Estatus.Equals(estado))
 					orderby s.NombreMedico
 					select s).ToList()));
 			}

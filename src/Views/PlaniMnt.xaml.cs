@@ -123,9 +123,8 @@ namespace ELROLIN.Views
                                 img.CodMedia = 0;
                                 img.Nombre = visita.CodMedico + DateTime.Now.ToString("yyyy") + DateTime.Now.ToString("MM") + DateTime.Now.ToString("dd") + DateTime.Now.ToString("HH") + DateTime.Now.ToString("mm") + ".jpg";
                                 img.Audt = "ELROLIN - " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
-                                Media objMedia = img;
                                 var met = new Metodos();
-                                await met.InsertMedia(objMedia, sPath);
+                                await met.InsertMedia(img, sPath);
 
                                 var tareas = new List<TareasVisita>(TareasList);
                                 await met.PostTareasVisitas(tareas);
@@ -212,11 +211,10 @@ namespace ELROLIN.Views
 
         private async void TrList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var row = new TareasVisita();
             var respuesta = await DisplayAlert("REMOVER", "¿Desea remover la tarea seleccionada?", "Sí", "No");
             if (respuesta)
             {
-                row = (TareasVisita)e.Item;
+                var row = (TareasVisita)e.Item;
                 TareasList.Remove(row);
                 StackTareas.HeightRequest = StackTareas.HeightRequest - 30;
             }

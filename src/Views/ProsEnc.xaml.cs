@@ -57,7 +57,7 @@ namespace ELROLIN.Views
                     if (response.IsSuccessStatusCode)
                     {
                         var res = response.Content.ReadAsStringAsync();
-                        tempdata = JsonConvert.DeserializeObject<List<VmProspecto>>(res.Result.ToString());
+                        tempdata = JsonConvert.DeserializeObject<List<VmProspecto>>(res.Result);
                         ProspectosListView.ItemsSource = tempdata;
                     }
                     else

@@ -78,7 +78,7 @@ namespace ELROLIN.Views
                     using (var client = new HttpClient())
                     {
                         client.BaseAddress = new Uri(Cnt.LoginUrl);
-                        var url = $"api/VmProspecto";
+                        var url = "api/VmProspecto";
                         (await client.PostAsync(string.Format(url), new StringContent(JsonConvert.SerializeObject(iPro), Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
                     }
 

@@ -33,7 +33,7 @@ namespace ELROLIN.Views
         private void CmbPlani_SelectedIndexChanged(object sender, EventArgs e)
         {
             Picker picker = (Picker)sender;
-            enc = ((DbVmEncPlan)picker.SelectedItem);
+            enc = (DbVmEncPlan)picker.SelectedItem;
         }
         private async void BtSolicitar_Clicked(object sender, EventArgs e)
         {

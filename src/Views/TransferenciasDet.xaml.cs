@@ -27,10 +27,9 @@ namespace ELROLIN.Views
                 using (HttpClient client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Cnt.LoginUrl);
-                    string url = "";
                     string cliente;
 
-                    url += "/api/VmTransferencias/" + bauth.Id.ToString() + "/" +
+                    string url = "/api/VmTransferencias/" + bauth.Id.ToString() + "/" +
                         DPde.Date.ToString("ddDMMDyyyy") + "/" + DPa.Date.ToString("ddDMMDyyyy");
 
                     client.DefaultRequestHeaders
@@ -41,7 +40,7 @@ namespace ELROLIN.Views
 
                     if (response.IsSuccessStatusCode)
                     {
-                        string content = response.Content.ReadAsStringAsync().Result.ToString();
+                        string content = response.Content.ReadAsStringAsync().Result;
                         List<VmTransferencias> transferencias = Newtonsoft.Json.JsonConvert.DeserializeObject<List<VmTransferencias>>(content);
                         if (transferencias.Count > 0)
                         {
