@@ -139,11 +139,11 @@ namespace ELROLIN
 
         private void BtnSalir_Clicked(object sender, EventArgs e)
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 DependencyService.Get<IAndroidMethods>().CloseApp();
             }
-            else if (Device.RuntimePlatform == "iOS")
+            else if (Device.RuntimePlatform == Device.iOS)
             {
                 System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
             }

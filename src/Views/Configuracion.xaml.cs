@@ -136,11 +136,11 @@ namespace ELROLIN.Views
                     //================================================
                     // Eliminar la BD respectiva por la plataforma
                     //================================================
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Cnt.DbName));
                     }
-                    else if (Device.RuntimePlatform == "iOS")
+                    else if (Device.RuntimePlatform == Device.iOS)
                     {
                         File.Delete(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "..", "Library"), Cnt.DbName));
                     }
