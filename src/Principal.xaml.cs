@@ -145,7 +145,7 @@ namespace ELROLIN
             }
             else if (Device.RuntimePlatform == Device.iOS)
             {
-                System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
         }
 

@@ -51,17 +51,17 @@ namespace ELROLIN.Views
                     LblCUOTA.Text = cuotas.CuotaIndividual.ToString("###,###,##0.#0#");
                     LblVENTA.Text = cuotas.VentaIndividual.ToString("###,###,##0.#0#");
 
-                    LblPORCENTAJE.Text = yCuota.ToString("####") + "%";
+                    LblPORCENTAJE.Text = yCuota.ToString("###0") + "%";
 
-                    if (yCuota <= 39)
+                    if (yCuota < 40)
                     {
                         vColor = "#FF0000"; //red
                     }
-                    else if(yCuota >= 40 && yCuota <= 69)
+                    else if(yCuota >= 40 && yCuota < 70)
                     {
                         vColor = "#fff000"; //yellow
                     }
-                    else if(yCuota >= 70 && yCuota <= 99)
+                    else if(yCuota >= 70 && yCuota < 100)
                     {
                         vColor = "#ff9224"; //orange
                     }

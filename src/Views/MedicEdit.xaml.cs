@@ -95,6 +95,7 @@ namespace ELROLIN.Views
         {
             Picker picker = (Picker)sender;
             Esp = (Especialidad)picker.SelectedItem;
+            iSub = 0;
             SbList2 = SbList.Where(x => x.CodEspecialidad.Equals(Esp.CodEspecialidad)).ToList();
             CmbSubEsp.ItemsSource = SbList2;
         }

@@ -216,7 +216,7 @@ namespace ELROLIN.Views
             {
                 var row = (TareasVisita)e.Item;
                 TareasList.Remove(row);
-                StackTareas.HeightRequest = StackTareas.HeightRequest - 30;
+                StackTareas.HeightRequest = StackTareas.HeightRequest - 40;
             }
         }
     }

@@ -46,6 +46,11 @@ namespace ELROLIN.Tests
             Assert.Contains("LblCUOTA: 0\n", screen);
             Assert.Contains("LblPORCENTAJE: 0\n", screen);
             Assert.Contains("CUOTA=0 (#00ffffff) VENTAS=0", screen);
+            run.Store.Cuotas[0].CuotaIndividual = 22500;
+            screen = run.Do("TxtAnio = " + DateTime.Today.Year, "CmbMes " + (DateTime.Today.Month - 1), "BtnAceptar");
+            Assert.Contains("VENTAS=40 (#ffff0000)", screen);
+            run.Store.Facturas.RemoveAll(f => f.MesesAtras == 0);
+            Assert.Contains("LblPORCENTAJE: 0%", run.Do("BtnAceptar"));
         }
 
         [Fact]

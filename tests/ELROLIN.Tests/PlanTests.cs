@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Api;
 using ELROLIN.Models;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ELROLIN.Tests
@@ -137,6 +139,8 @@ namespace ELROLIN.Tests
             Assert.Contains("¿Desea remover la tarea seleccionada?", screen);
             screen = run.Do("Sí");
             Assert.Contains("TrList: 2 row(s)", screen);
+            var tasks = (StackLayout)run.Phone.Page.GetType().GetField("StackTareas", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Phone.Page);
+            Assert.Equal(10 + 2 * 40, tasks.HeightRequest);
             Assert.Contains("Connection refused", run.DoUnreachable("BtnAceptar"));
             Assert.Empty(run.Store.Visitas);
             Assert.Contains("== MENÚ ==", run.Do("BtnAceptar"));
@@ -206,6 +210,9 @@ namespace ELROLIN.Tests
             Assert.Equal((4, 42, "HEMODINAMIA"), (medico.CodEspecialidad, medico.CodSubespecialidad, medico.Subespecialidad));
             screen = run.Do("BtnPlani", "CmbPlani 0", "TxtCodigo = 1001", "BtnAceptar");
             Assert.Contains("CARDIOLOGIA | Sub-Especialidad: | HEMODINAMIA | Telefono: | 55550000 | Direccion: | 10 CALLE 5-55 ZONA 9", screen);
+            run.Do("PlaniListView 0", "BtnMod", "CmbEsp 0", "BtnAceptar");
+            medico = run.Store.Medicos.Single(m => m.CodMedico == 1001);
+            Assert.Equal((1, 0), (medico.CodEspecialidad, medico.CodSubespecialidad));
         }
 
         [Fact]
